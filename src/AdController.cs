@@ -132,7 +132,7 @@ public class AdController : MonoBehaviour
     void OnBackButtonClicked()
     {
         // On the start screen the back button leaves the banner as it is.
-        if (GameStateController.instance.GameState != GameStateController.GameStateStatus.START_SCREEN)
+        if (GameStateController.instance.GameState != GameStateController.GameStateStatus.IDLE)
         {
             OnPauseClicked();
         }
