@@ -1,0 +1,4 @@
+static class Endless
+{
+    public static void Build() { }
+}

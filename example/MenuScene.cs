@@ -1,0 +1,4 @@
+static class MenuScene
+{
+    public static void Build() { }
+}
