@@ -73,4 +73,28 @@ static class Build
         set?.Invoke(c);
         return c;
     }
+
+    /// <summary>An image that catches no touches (decoration, bars, icons).</summary>
+    public static Image Picture(string name, Transform parent, float x = 0, float y = 0, float w = 100, float h = 100)
+    {
+        Image image = Image(name, parent, x, y, w, h);
+        image.raycastTarget = false;
+        return image;
+    }
+
+    /// <summary>A UI prefab: a rect w x h that is an asset, kept out of every scene.</summary>
+    public static RectTransform UIPrefab(string name, float w = 600, float h = 200)
+    {
+        RectTransform rt = UI(name, null, 0, 0, w, h);
+        Engine.MakeAsset(rt.gameObject);
+        return rt;
+    }
+
+    /// <summary>Sets a field as the editor's inspector does, private [SerializeField] ones included.</summary>
+    public static void Field(object target, string name, object value)
+    {
+        System.Reflection.FieldInfo f = target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+        if (f == null) throw new ArgumentException(target.GetType().Name + " has no field " + name);
+        f.SetValue(target, value);
+    }
 }

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 
 static class Device
 {
@@ -44,5 +46,21 @@ static class Device
         string data = NewDataFolder();
         Play(data, "wait 1\nquit\n");
         return data;
+    }
+
+    /// <summary>The screens printed by the "screen" command, in order.</summary>
+    public static string[] Screens(string output)
+    {
+        return output.Split("--- screen").Skip(1).Select(s => s.Substring(0, s.IndexOf("\n---\n") + 1)).ToArray();
+    }
+
+    public static string SaveFile(string data) { return Path.Combine(data, "SavedData", "data.edgdata"); }
+
+    /// <summary>Changes the save file as a player's earlier games would have.</summary>
+    public static void EditSave(string data, Action<JsonNode> edit)
+    {
+        JsonNode save = JsonNode.Parse(File.ReadAllText(SaveFile(data)));
+        edit(save);
+        File.WriteAllText(SaveFile(data), save.ToJsonString());
     }
 }
