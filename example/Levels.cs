@@ -52,14 +52,16 @@ static class Levels
 
         if (piece == "float" || piece == "prop" || piece == "booster")
         {
-            // A body resting on the ground beside the hazard, turned towards the portal.
-            GameObject prop = Piece(piece == "float" ? "FloatingProp" : piece == "booster" ? "BoosterProp" : "Crate", "Prop", root, m, -8.6f);
+            // A body: the floating one and the crate rest on the ground beside the hazard; the
+            // booster hangs without gravity across from the portal and flies into it once play starts.
+            bool booster = piece == "booster";
+            GameObject prop = Piece(booster ? "BoosterProp" : piece == "float" ? "FloatingProp" : "Crate", "Prop", root, booster ? -m * 4.5f : m, booster ? py : -8.6f);
             prop.transform.rotation = Quaternion.Euler(0, 0, m > 0 ? 0 : 180);
             Circle(prop, 0.4f);
-            Add<Rigidbody2D>(prop);
+            Add<Rigidbody2D>(prop).gravityScale = booster ? 0 : 1;
             Add<PropAudio>(prop);
             if (piece == "float") Add<NoGravity>(prop);
-            if (piece == "booster") Add<BoosterBehaviour>(prop);
+            if (booster) Add<BoosterBehaviour>(prop);
         }
         else if (piece == "flip") Add<GravityFlipZone>(Box(Piece("GravityFlipZone", "Untagged", root, m * 0.5f, 8), 3, 2, true));
         else if (piece == "nogravity") Add<NoGravityZone>(Box(Piece("NoGravityZone", "Untagged", root, m * 0.5f, 8), 3, 2, true));
