@@ -151,7 +151,7 @@ static class Prefabs
     static GameObject Brush(string name, Color color, float bounciness)
     {
         GameObject go = Prefab(name);
-        Add<LineRenderer>(go, l => { l.startColor = l.endColor = color; l.startWidth = l.endWidth = 0.2f; l.positionCount = 0; });
+        Add<LineRenderer>(go, l => { l.startColor = l.endColor = color; l.startWidth = l.endWidth = 0.2f; l.positionCount = 0; l.useWorldSpace = false; });
         Add<EdgeCollider2D>(go, e =>
         {
             if (bounciness > 0) e.sharedMaterial = new PhysicsMaterial2D(name + "Material") { bounciness = bounciness };

@@ -187,6 +187,8 @@ namespace UnityEngine
         const float ContactOffset = 0.01f, VelocityThreshold = 1f;
         static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
         static Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)> touching = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
+        /// <summary>The circles pushed out of a static collider this step: in contact, even if they bounced away.</summary>
+        static readonly List<(Collider2D, Collider2D)> pushed = new List<(Collider2D, Collider2D)>();
 
         static (int, int) Key(Collider2D a, Collider2D b) { return a.id < b.id ? (a.id, b.id) : (b.id, a.id); }
 
@@ -286,6 +288,7 @@ namespace UnityEngine
                     }
                     float depth = inside ? me.r + d : me.r - d;
                     b.transform.position += (Vector3)(normal * depth);
+                    pushed.Add((cc, s.col));
                     me.c += normal * depth;
                     float vn = Vector2.Dot(b.velocity, normal);
                     if (vn < 0)
@@ -316,6 +319,8 @@ namespace UnityEngine
                     if (ignored.Contains(key) || !Overlap(a, b)) continue;
                     now[key] = (a.col, b.col, a.col.isTrigger || b.col.isTrigger);
                 }
+            foreach (var (a, b) in pushed) if (!a.destroyed && !b.destroyed) now[Key(a, b)] = (a, b, false);
+            pushed.Clear();
             var ended = touching.Where(p => !now.ContainsKey(p.Key)).Select(p => p.Value).ToList();
             var was = touching;
             touching = now;

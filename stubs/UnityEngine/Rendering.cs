@@ -83,14 +83,18 @@ namespace UnityEngine
         public void SetPosition(int index, Vector3 position) { points[index] = position; }
         public Vector3 GetPosition(int index) { return points[index]; }
 
+        /// <summary>A point in world space: in the object's space unless useWorldSpace.</summary>
+        Vector3 Point(int i) { return useWorldSpace ? points[i] : transform.TransformPoint(points[i]); }
+
         public override Bounds bounds
         {
             get
             {
                 if (points.Length == 0) return base.bounds;
-                Vector3 min = points[0], max = points[0];
-                foreach (Vector3 p in points)
+                Vector3 min = Point(0), max = min;
+                for (int i = 0; i < points.Length; i++)
                 {
+                    Vector3 p = Point(i);
                     min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
                     max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
                 }
