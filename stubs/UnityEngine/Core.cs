@@ -16,7 +16,6 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount;
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
     }
 
     public static class Debug
@@ -61,7 +60,6 @@ namespace UnityEngine
 
         public static int touchCount { get { return current.Count; } }
         public static Touch[] touches { get { return current.ToArray(); } }
-        public static Touch GetTouch(int index) { return current[index]; }
         /// <summary>The mouse follows the first finger, as on a touch device.</summary>
         public static Vector3 mousePosition { get { return current.Count > 0 ? (Vector3)current[0].position : Vector3.zero; } }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
@@ -122,7 +120,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
         public static void SetString(string key, string value) { Set(key, value); }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void Save() { }
     }
 
@@ -160,7 +157,6 @@ namespace UnityEngine.SceneManagement
     {
         public int buildIndex { get; internal set; }
         public string name { get { return "Scene" + buildIndex; } }
-        public bool isLoaded { get { return buildIndex == Engine.ActiveScene; } }
     }
 
     public static class SceneManager
@@ -168,7 +164,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static int sceneCountInBuildSettings { get { return Engine.BuildSettings.Count; } }
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.LoadScene(sceneBuildIndex); }
-        public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.ActiveScene }; }
 
         internal static void RaiseLoaded(int index)
         {
@@ -210,21 +205,17 @@ namespace UnityEngine.Events
             return copy;
         }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetListenerCount() { return listeners.Count; }
     }
 
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { InvokeAll(); }
     }
 
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { InvokeAll(arg0); }
     }
 }

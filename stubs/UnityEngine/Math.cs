@@ -195,9 +195,6 @@ namespace UnityEngine
         public static float Tan(float f) => (float)System.Math.Tan(f);
         public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
-        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        public static int RoundToInt(float f) => (int)System.Math.Round(f);
-        public static int FloorToInt(float f) => (int)System.Math.Floor(f);
         public static int CeilToInt(float f) => (int)System.Math.Ceiling(f);
         public static float Round(float f) => (float)System.Math.Round(f);
         public static float Floor(float f) => (float)System.Math.Floor(f);

@@ -18,11 +18,13 @@ namespace UnityEngine.Networking {
 		public string text { get; internal set; } = "";
 	}
 
-	/// <summary>Done when the request's task ends; the coroutine runner resumes the caller then.</summary>
+	/// <summary>Done when the request's task ends; the coroutine runner resumes the caller then. The frame
+	/// that asks waits up to ten seconds for the answer, so a server on this machine answers within the
+	/// frame and runs repeat frame for frame.</summary>
 	public class UnityWebRequestAsyncOperation : AsyncOperation {
 		readonly Task task;
 		internal UnityWebRequestAsyncOperation(Task task) { this.task = task; }
-		public override bool isDone => task.IsCompleted;
+		public override bool isDone => task.Wait(TimeSpan.FromSeconds(10));
 	}
 
 	/// <summary>One request: it starts on SendWebRequest and runs as a Task on a shared HttpClient.</summary>

@@ -86,7 +86,6 @@ namespace UnityEngine
 
         public Transform transform { get { return trans; } }
         public GameObject gameObject { get { return this; } }
-        public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && (trans.parent == null || trans.parent.gameObject.activeInHierarchy); } }
         internal bool InScene { get { return !destroyed && !isAssetTree; } }
         internal bool isAssetTree { get { return trans.root.gameObject.isAsset; } }
@@ -207,7 +206,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine);
         }
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public static void print(object message) { Debug.Log(message); }
     }
 }

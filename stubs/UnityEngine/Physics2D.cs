@@ -37,7 +37,6 @@ namespace UnityEngine
         public bool useAutoMass;
         public Vector2 centerOfMass;
         public RigidbodyType2D bodyType;
-        public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         internal Vector2 force;
         internal float torque;
 
@@ -47,8 +46,6 @@ namespace UnityEngine
             set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
         public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
-        public void MovePosition(Vector2 p) { position = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
 
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -88,7 +85,6 @@ namespace UnityEngine
         public Vector2 offset;
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent(transform); } }
         public Bounds bounds { get { Shape s = Shape(); return new Bounds((s.min + s.max) * 0.5f, s.max - s.min); } }
-        public bool OverlapPoint(Vector2 point) { return Physics2D.Inside(Shape(), point); }
 
         static Rigidbody2D GetComponentInParent(Transform t)
         {
@@ -197,7 +193,6 @@ namespace UnityEngine
             if ((object)collider1 == null || (object)collider2 == null) return;
             if (ignore) ignored.Add(Key(collider1, collider2)); else ignored.Remove(Key(collider1, collider2));
         }
-        public static bool GetIgnoreCollision(Collider2D a, Collider2D b) { return ignored.Contains(Key(a, b)); }
 
         /// <summary>With direction zero: the first collider holding origin. Else a march along the ray.</summary>
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1)

@@ -20,7 +20,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 
         public static Camera main
         {
@@ -45,12 +44,6 @@ namespace UnityEngine
             float h = HalfHeight(local.z);
             if (h == 0f) return new Vector3(0.5f, 0.5f, local.z);
             return new Vector3((local.x / (h * aspect) + 1f) / 2f, (local.y / h + 1f) / 2f, local.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
     }
 
@@ -80,8 +73,6 @@ namespace UnityEngine
             set { System.Array.Resize(ref points, value); }
         }
         public void SetPositions(Vector3[] positions) { points = (Vector3[])positions.Clone(); }
-        public void SetPosition(int index, Vector3 position) { points[index] = position; }
-        public Vector3 GetPosition(int index) { return points[index]; }
 
         /// <summary>A point in world space: in the object's space unless useWorldSpace.</summary>
         Vector3 Point(int i) { return useWorldSpace ? points[i] : transform.TransformPoint(points[i]); }

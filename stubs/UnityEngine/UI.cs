@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public float scaleFactor = 1f;
-        public int sortingOrder;
 
         /// <summary>True when the object is active and every canvas on it and above it is enabled.</summary>
         public static bool Shows(GameObject go)
@@ -45,7 +44,6 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
-        public int fontSize = 14;
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
     }
 
