@@ -63,7 +63,7 @@ static class Levels
             if (piece == "float") Add<NoGravity>(prop);
             if (booster) Add<BoosterBehaviour>(prop);
         }
-        else if (piece == "flip") Add<GravityFlipZone>(Box(Piece("GravityFlipZone", "Untagged", root, m * 0.5f, 8), 3, 2, true));
+        else if (piece == "flip") Add<GravityFlipZone>(Box(Piece("GravityFlipZone", "Untagged", root, sx, -2), 3, 6, true));
         else if (piece == "nogravity") Add<NoGravityZone>(Box(Piece("NoGravityZone", "Untagged", root, m * 0.5f, 8), 3, 2, true));
         else if (piece == "gates")
         {

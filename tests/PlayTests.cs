@@ -500,6 +500,18 @@ quit");
     }
 
     [Fact]
+    public void GravityFlipZoneTurnsTheFallingBallBack()
+    {
+        string data = Device.Played();
+        for (int i = 1; i <= 4; i++) { int l = i; Device.EditSave(data, save => save["levels"][l]["highestScore"] = 100); }
+        string[] s = Device.Screens(Device.Play(data, Level(5) + Die + "wait 2\nscreen\nquit"));
+        // The zone under the spawn flips gravity while the ball is in it: it never reaches the hazard.
+        Assert.Contains("world GravityFlipZone", s[0]);
+        Assert.DoesNotContain("canvas LevelFailedCanvas", s[0]);
+        Assert.True(At(s[0], "superBall(Clone)").y > 400);
+    }
+
+    [Fact]
     public void KillCameraZoomsToTheHazardAndTheMainMenuPutsTheCameraBack()
     {
         string output = Device.Play(Device.Played(), "screen\n" + Level(1) + @"
