@@ -5,7 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
 using UnityEngine.Events;
 
 namespace UnityEngine
@@ -123,13 +125,28 @@ namespace UnityEngine
         public static void Save() { }
     }
 
+    /// <summary>Public and [SerializeField] fields, as Unity serializes them; bad JSON throws ArgumentException.</summary>
     public static class JsonUtility
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions
         {
-            IncludeFields = true,
-            NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals
+            NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals,
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { SerializedFields } }
         };
+
+        static void SerializedFields(JsonTypeInfo info)
+        {
+            if (info.Kind != JsonTypeInfoKind.Object) return;
+            info.Properties.Clear();
+            foreach (FieldInfo f in info.Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
+                JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+                p.Get = f.GetValue;
+                p.Set = f.SetValue;
+                info.Properties.Add(p);
+            }
+        }
 
         public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
         public static T FromJson<T>(string json)
