@@ -81,13 +81,19 @@ static class Prefabs
 
     static GameObject Rocket(string name, Color color)
     {
+        GameObject go = RocketParts(name, color);
+        Add<RocketBehaviour>(go).boosterParticles = Particles("Booster", go.transform, 0, -0.4f);
+        return go;
+    }
+
+    /// <summary>A ball with a looping silent booster clip on its AudioSource (the rocket behaviours require one).</summary>
+    static GameObject RocketParts(string name, Color color)
+    {
         GameObject go = Prefab(name);
         BallParts(go, 0.35f, color);
         go.GetComponent<LimitSpeed>().limitAngularSpeed = true;
-        RocketBehaviour rocket = Add<RocketBehaviour>(go);
-        rocket.boosterParticles = Particles("Booster", go.transform, 0, -0.4f);
-        AudioSource audio = go.GetComponent<AudioSource>();
-        audio.clip = Silence("rocketBooster", 2f);
+        AudioSource audio = go.AddComponent<AudioSource>();
+        audio.clip = Silence(name == "aiRocket" ? "aiRocketBooster" : "rocketBooster", 2f);
         audio.loop = true;
         audio.playOnAwake = false;
         return go;
@@ -96,19 +102,13 @@ static class Prefabs
     /// <summary>The AI rocket: side boosters above its centre, so a push from the lower side turns it upright.</summary>
     static GameObject AIRocket()
     {
-        GameObject go = Prefab("aiRocket");
-        BallParts(go, 0.35f, new Color(0.5f, 0.5f, 1f));
-        go.GetComponent<LimitSpeed>().limitAngularSpeed = true;
+        GameObject go = RocketParts("aiRocket", new Color(0.5f, 0.5f, 1f));
         AIRocketBehaviour ai = Add<AIRocketBehaviour>(go);
         ai.boosterParticles = Particles("Booster", go.transform, 0, -0.4f);
         ai.leftBooster = Obj("LeftBooster", go.transform, -0.3f, 0.3f);
         Particles("Flame", ai.leftBooster.transform, 0, 0);
         ai.rightBooster = Obj("RightBooster", go.transform, 0.3f, 0.3f);
         Particles("Flame", ai.rightBooster.transform, 0, 0);
-        AudioSource audio = go.GetComponent<AudioSource>();
-        audio.clip = Silence("aiRocketBooster", 2f);
-        audio.loop = true;
-        audio.playOnAwake = false;
         return go;
     }
 

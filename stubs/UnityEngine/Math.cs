@@ -82,7 +82,6 @@ namespace UnityEngine
         public static bool operator !=(Vector4 a, Vector4 b) => !(a == b);
         public override bool Equals(object other) => other is Vector4 v && x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z) && w.Equals(v.w);
         public override int GetHashCode() => System.HashCode.Combine(x, y, z, w);
-        public override string ToString() => string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w);
     }
 
     public struct Quaternion

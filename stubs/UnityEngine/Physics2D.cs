@@ -45,7 +45,6 @@ namespace UnityEngine
             get { return transform.position; }
             set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
-        public float rotation { get { return transform.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
 
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
         {
@@ -84,7 +83,6 @@ namespace UnityEngine
         public PhysicsMaterial2D sharedMaterial;
         public Vector2 offset;
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent(transform); } }
-        public Bounds bounds { get { Shape s = Shape(); return new Bounds((s.min + s.max) * 0.5f, s.max - s.min); } }
 
         static Rigidbody2D GetComponentInParent(Transform t)
         {
@@ -161,7 +159,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
-        public float distance { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
@@ -194,17 +191,10 @@ namespace UnityEngine
             if (ignore) ignored.Add(Key(collider1, collider2)); else ignored.Remove(Key(collider1, collider2));
         }
 
-        /// <summary>With direction zero: the first collider holding origin. Else a march along the ray.</summary>
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1)
+        /// <summary>The first collider holding origin; the game casts with direction zero only.</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
         {
-            List<Shape> shapes = Live().Where(s => (layerMask & (1 << s.col.gameObject.layer)) != 0).ToList();
-            foreach (Shape s in shapes) if (Inside(s, origin)) return new RaycastHit2D { collider = s.col, point = origin };
-            if (direction == Vector2.zero) return new RaycastHit2D();
-            Vector2 d = direction.normalized;
-            const float step = 0.05f;
-            for (float t = step; t <= Mathf.Min(distance, 200f); t += step)
-                foreach (Shape s in shapes)
-                    if (Touches(s, origin + d * t, step / 2)) return new RaycastHit2D { collider = s.col, point = origin + d * t, distance = t };
+            foreach (Shape s in Live()) if (Inside(s, origin)) return new RaycastHit2D { collider = s.col, point = origin };
             return new RaycastHit2D();
         }
 
