@@ -213,6 +213,7 @@ static class MenuScene
     static GameObject BrushButton(string ink, Transform canvas, float x, BrushAmountView.BrushType type, UnityAction onClick, out RectTransform fill)
     {
         Button b = Make.Button(ink + "Button", canvas, ink, x, -870, onClick);
+        b.transform.GetChild(0).localPosition = new Vector3(0, 3, 0); // the label's rest height, as BrushController sets it
         Image bar = Make.Picture(ink + "Fill", b.transform, 0, -25, 100, 40);
         Text amount = Make.Label(ink + "Amount", b.transform, "", 0, 50, 100, 30);
         Make.Add<BrushAmountView>(bar.gameObject, v => { v.brushType = type; v.textIndicator = amount; });

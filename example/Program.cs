@@ -140,7 +140,7 @@ static class Program
         return usable;
     }
 
-    /// <summary>Pointer down, up and click on the button, as the event system sends them.</summary>
+    /// <summary>Pointer down, up, click and exit on the button, as the touch input module sends them when a finger lifts.</summary>
     static void Click(Button button)
     {
         Vector3 at = button.transform.position;
@@ -150,6 +150,8 @@ static class Program
         foreach (IPointerUpHandler h in button.GetComponents<IPointerUpHandler>())
             if (!(h is Behaviour b) || b.isActiveAndEnabled) Guard(() => h.OnPointerUp(data));
         Guard(() => button.OnPointerClick(data));
+        foreach (IPointerExitHandler h in button.GetComponents<IPointerExitHandler>())
+            if (!(h is Behaviour b) || b.isActiveAndEnabled) Guard(() => h.OnPointerExit(data));
     }
 
     static void Guard(Action a)

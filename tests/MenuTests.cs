@@ -318,6 +318,7 @@ click LevelButton1
 wait 1
 screen
 click CameraButton
+click CameraButton
 click PauseButton
 screen
 quit");
@@ -325,7 +326,8 @@ quit");
         Assert.Contains("text FPS \"60.0\"", screens[0]);
         Assert.Contains("button CyanButton \"Cyan\" disabled label -6", screens[0]);
         Assert.Contains("button MagentaButton \"Magenta\" label 3", screens[0]);
-        Assert.Contains("button CameraButton \"Camera\" label -10", screens[1]);
+        // Pressed and let go twice: the finger's lift puts the label back at rest.
+        Assert.Contains("button CameraButton \"Camera\"\n", screens[1]);
         Assert.Contains("button CyanButton \"Cyan\" label 3", screens[1]);
         Assert.Contains("button PauseButton \"Pause\"\n", screens[1]);
     }

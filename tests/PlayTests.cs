@@ -259,13 +259,22 @@ quit", new Dictionary<string, string> { ["GAME_SEED"] = "9" });
     [Fact]
     public void AdsRewardCoinsRaiseTheDropRateAndTheBannerShowsOnDeath()
     {
-        string data = Device.Played();
         // A player whose last Unity video was 20 minutes before: the 15-minute wait is over.
-        string prefs = Path.Combine(data, "playerprefs.json");
-        JsonNode p = JsonNode.Parse(File.ReadAllText(prefs));
-        p["unityadtime"] = DateTime.FromBinary(long.Parse((string)p["unityadtime"])).AddMinutes(-20).ToBinary().ToString();
-        File.WriteAllText(prefs, p.ToJsonString());
+        Func<string> videoDue = () =>
+        {
+            string played = Device.Played(), prefs = Path.Combine(played, "playerprefs.json");
+            JsonNode p = JsonNode.Parse(File.ReadAllText(prefs));
+            p["unityadtime"] = DateTime.FromBinary(long.Parse((string)p["unityadtime"])).AddMinutes(-20).ToBinary().ToString();
+            File.WriteAllText(prefs, p.ToJsonString());
+            return played;
+        };
+        // A skipped video gives nothing.
+        string skipped = Device.Play(videoDue(), Level(1) + Level1Stroke + "wait 5\nclick WatchAd/Button\nwait 0.5\nscreen\nquit",
+            new Dictionary<string, string> { ["ADS"] = "skipped" });
+        Assert.Contains("Video was skipped", skipped);
+        Assert.Contains("text Coins \"80 C\"", Device.Screens(skipped)[0]);
 
+        string data = videoDue();
         string output = Device.Play(data, Level(1) + Level1Stroke + @"
 wait 5
 screen
@@ -514,21 +523,21 @@ quit");
     [Fact]
     public void KillCameraZoomsToTheHazardAndTheMainMenuPutsTheCameraBack()
     {
-        string output = Device.Play(Device.Played(), "screen\n" + Level(1) + @"
-touch 540 1700
-lift
-wait 5
-screen
+        // To the main menu while the kill camera still moves, then a death watched to its end.
+        string output = Device.Play(Device.Played(), "screen\n" + Level(1) + Die + @"
 click PauseButton
 click PauseMainMenuButton
 screen
+" + Level(1) + Die + @"
+wait 3
+screen
 quit");
         string[] s = Device.Screens(output);
-        // Zoomed in on the hazard: it is centred and the ground's middle is out of view.
-        Assert.Contains("world Hazard 540 960", s[1]);
-        Assert.DoesNotContain("world Ground 540 48", s[1]);
         // Back on the main menu the rolling balls are where the menu camera first showed them.
         foreach (string ball in new[] { "RollingBall1", "RollingBall2", "RollingBall3" })
-            Assert.Equal(At(s[0], ball), At(s[2], ball));
+            Assert.Equal(At(s[0], ball), At(s[1], ball));
+        // Zoomed in on the hazard: it is centred and the ground's middle is out of view.
+        Assert.Contains("world Hazard 540 960", s[2]);
+        Assert.DoesNotContain("world Ground 540 48", s[2]);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads plugin (GoogleMobileAds.Api) classes src/ uses but src/GoogleMobileAds lacks.
-// No ad service here: ads load on the next frame and rewarded videos complete at once.
+// No ad service here: ads load on the next frame (or fail to, as the setting ADS says) and rewarded
+// videos complete at once.
 using System;
 using System.Collections.Generic;
 
@@ -41,7 +42,7 @@ namespace GoogleMobileAds.Api
 
     public class CustomNativeEventArgs : EventArgs { }
 
-#pragma warning disable CS0067 // events the stand-in never raises (no failures, no clicks)
+#pragma warning disable CS0067 // events the stand-in never raises (no clicks)
     public class BannerView
     {
         static readonly List<BannerView> live = new List<BannerView>();
@@ -66,6 +67,7 @@ namespace GoogleMobileAds.Api
             UnityEngine.Engine.NextFrame(() =>
             {
                 if (destroyed) return;
+                if (AdsSetting.LoadFails) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" }); return; }
                 loaded = true; // a loaded banner shows unless hidden
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
             });
@@ -101,6 +103,7 @@ namespace GoogleMobileAds.Api
         {
             UnityEngine.Engine.NextFrame(() =>
             {
+                if (AdsSetting.LoadFails) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" }); return; }
                 loaded = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
             });
@@ -119,7 +122,7 @@ namespace GoogleMobileAds.Api
             Console.WriteLine("[ads] AdMob rewarded video shown");
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+            if (AdsSetting.Value != "skipped") OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

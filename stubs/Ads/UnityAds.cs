@@ -1,4 +1,5 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): no ad service here, videos "play" for one frame.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): no ad service here, videos "play" for one frame
+// and end as the setting ADS says.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -12,17 +13,13 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        /// <summary>Stand-in only: whether an ad is served; a test may set it false.</summary>
-        public static bool served = true;
-        /// <summary>Stand-in only: the result the next shown ad ends with.</summary>
-        public static ShowResult nextResult = ShowResult.Finished;
-
-        public static bool IsReady(string placementId) => served;
+        public static bool IsReady(string placementId) => AdsSetting.Value != "none";
 
         public static void Show(string placementId, ShowOptions options)
         {
             Console.WriteLine("[ads] Unity video ad shown (" + placementId + ")");
-            ShowResult result = nextResult;
+            ShowResult result = AdsSetting.Value == "skipped" ? ShowResult.Skipped
+                : AdsSetting.Value == "failed" || AdsSetting.Value == "none" ? ShowResult.Failed : ShowResult.Finished;
             Engine.NextFrame(() => options?.resultCallback?.Invoke(result));
         }
     }

@@ -150,14 +150,25 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop, mute;
         public bool playOnAwake = true;
-        float startedAt = -1f;
+        float startedAt = -1f, pausedAt;
+        AudioClip pausedClip;
 
         public bool isPlaying
         {
             get { return startedAt >= 0f && clip != null && (loop || Time.unscaledTime - startedAt < clip.length); }
         }
-        public void Play() { startedAt = clip != null ? Time.unscaledTime : -1f; }
-        public void Stop() { startedAt = -1f; }
-        public void Pause() { startedAt = -1f; }
+        /// <summary>Goes on from where Pause left the same clip; else from its start.</summary>
+        public void Play()
+        {
+            float from = pausedClip != null && pausedClip == clip ? pausedAt : 0f;
+            startedAt = clip != null ? Time.unscaledTime - from : -1f;
+            pausedClip = null;
+        }
+        public void Stop() { startedAt = -1f; pausedClip = null; }
+        public void Pause()
+        {
+            if (isPlaying) { pausedClip = clip; pausedAt = Time.unscaledTime - startedAt; }
+            startedAt = -1f;
+        }
     }
 }

@@ -1,0 +1,12 @@
+// The setting ADS, read by the ad service stand-ins: how the ad services answer. "finished" (the
+// default): ads load and videos end finished; "skipped": videos end skipped, AdMob gives no reward;
+// "failed": videos fail and AdMob ads fail to load; "none": no ad is served.
+using System;
+
+static class AdsSetting
+{
+    internal static readonly string Value = (Environment.GetEnvironmentVariable("ADS") ?? "").Trim().ToLowerInvariant();
+
+    /// <summary>Whether AdMob's LoadAd fails: under failed and none.</summary>
+    internal static bool LoadFails => Value == "failed" || Value == "none";
+}
