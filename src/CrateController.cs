@@ -24,6 +24,7 @@ public class CrateController : MonoBehaviour {
         CrateView.BuyButtonClicked += OnBuyButtonClicked;
         CrateView.PlayButtonClicked += OnPlayButtonClicked;
         MainMenuView.CrateClicked += OnCrateViewOpened;
+        LevelEndView.UseCoinsClicked += OnCrateViewOpened;
     }
 
     private void OnDisable() {
@@ -31,6 +32,7 @@ public class CrateController : MonoBehaviour {
         CrateView.BuyButtonClicked -= OnBuyButtonClicked;
         CrateView.PlayButtonClicked -= OnPlayButtonClicked;
         MainMenuView.CrateClicked -= OnCrateViewOpened;
+        LevelEndView.UseCoinsClicked -= OnCrateViewOpened;
     }
 
     /// <summary>

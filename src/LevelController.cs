@@ -21,12 +21,14 @@ public class LevelController : MonoBehaviour
     {
         CharacterListView.PlayButtonClicked += new CharacterListView.CharacterSelectAction(OnStartGameClicked);
         TouchController.OnMenuSwipeEnd += new TouchController.SwipeAction(OnSwipe);
+        PauseMenuView.LevelsClicked += new PauseMenuView.BallChooseAction(OnLevelsClicked);
     }
 
     private void OnDisable()
     {
         CharacterListView.PlayButtonClicked -= new CharacterListView.CharacterSelectAction(OnStartGameClicked);
         TouchController.OnMenuSwipeEnd -= new TouchController.SwipeAction(OnSwipe);
+        PauseMenuView.LevelsClicked -= new PauseMenuView.BallChooseAction(OnLevelsClicked);
     }
 
     private void Start ()
@@ -109,6 +111,11 @@ public class LevelController : MonoBehaviour
     {
         currentCharacter = index;
         CheckUnlockedLevels(index);
+    }
+
+    void OnLevelsClicked()
+    {
+        CheckUnlockedLevels(currentCharacter);
     }
 
     void CheckUnlockedLevels(int characterIndex)

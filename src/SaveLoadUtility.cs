@@ -117,6 +117,9 @@ public class SaveLoadUtility : MonoBehaviour {
     }
 
     void ValidateSavedFileIntegrity() {
+        if (File.ReadAllText (Application.persistentDataPath + saveFolderName + defaultFileName + ".edgdata") != JsonUtility.ToJson (dataToSave)) {
+            Debug.Log ("Saved file does not match the saved data");
+        }
     }
 
     /// <summary>

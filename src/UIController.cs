@@ -147,7 +147,7 @@ public class UIController : MonoBehaviour
         }
         else if(CurrentViewState == ViewState.CRATESHOP)
         {
-            OnCrateBackClicked();
+            FindObjectOfType<CrateView>().BackButtonUIClick();
         }
     }
 

@@ -99,6 +99,21 @@ screen
 click LevelsBackButton
 wait 0.1
 screen
+click PlayButton
+click LevelButton1
+wait 0.5
+touch 96 1344
+move 96 1344
+move 108 1334
+move 348 1171
+move 588 1008
+move 828 845
+lift
+wait 5
+click NextLevelButton
+click PauseButton
+click LevelsButton
+screen
 quit");
         string[] screens = Device.Screens(output);
         Assert.Contains("button LevelButton1 \"1\" label", screens[0]);
@@ -113,6 +128,7 @@ quit");
         Assert.DoesNotContain("NextPageButton", screens[1]);
         Assert.Contains("button LevelButton1 \"1\" label", screens[2]);
         Assert.Contains("canvas CharactersCanvas", screens[3]);
+        Assert.Contains("text LevelLabel1/HighScore \"435\"", screens[4]);
     }
 
     [Fact]
@@ -226,9 +242,31 @@ quit");
     public void CrateOpensForHundredCoinsAndPlaysTheWonBall()
     {
         string data = Device.Played();
-        string output = Device.Play(data, "click CrateButton\nscreen\nquit");
+        string output = Device.Play(data, @"
+click CrateButton
+screen
+back
+click StartButton
+click PlayButton
+click LevelButton1
+wait 0.5
+touch 96 1344
+move 96 1344
+move 108 1334
+move 348 1171
+move 588 1008
+move 828 845
+lift
+wait 5
+click FreeGift/Button
+click CoinsReceived/OkButton
+click UseCoins/Button
+screen
+quit");
         Assert.Contains("NotEnough", Device.Screens(output)[0]);
         Assert.DoesNotContain("BuyCrateButton", Device.Screens(output)[0]);
+        Assert.DoesNotContain("NotEnough", Device.Screens(output)[1]);
+        Assert.Contains("BuyCrateButton", Device.Screens(output)[1]);
 
         Device.EditSave(data, save => save["coins"] = 100);
         output = Device.Play(data, @"
@@ -248,9 +286,10 @@ quit");
         JsonNode save = JsonNode.Parse(File.ReadAllText(Device.SaveFile(data)));
         Assert.Equal(4, save["ownedCharacters"].AsArray().Take(15).Count(n => (bool)n));
 
-        Device.EditSave(data, s => { s["coins"] = 100; for (int i = 0; i < 15; i++) s["ownedCharacters"][i] = true; });
-        output = Device.Play(data, "click CrateButton\nscreen\nquit");
+        Device.EditSave(data, s => { s["coins"] = 200; for (int i = 0; i < 14; i++) s["ownedCharacters"][i] = true; });
+        output = Device.Play(data, "click CrateButton\nclick BuyCrateButton\nwait 3\nback\nclick CrateButton\nscreen\nquit");
         Assert.Contains("AllOwned", Device.Screens(output)[0]);
+        Assert.DoesNotContain("CratePlayButton", Device.Screens(output)[0]);
         Assert.Contains("[analytics] AllCharactersOwned", output);
     }
 
