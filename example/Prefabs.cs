@@ -64,13 +64,14 @@ static class Prefabs
         return go;
     }
 
-    /// <summary>An eye on the ball with a pupil held near its centre by PupilBehaviour.</summary>
+    /// <summary>An eye on the ball with a pupil held near its centre by PupilBehaviour (a body of its own, without collider).</summary>
     static void Eye(Transform ball, float x)
     {
         GameObject eye = Obj(x < 0 ? "EyeLeft" : "EyeRight", ball, x, 0.1f);
         Add<SpriteRenderer>(eye, s => s.sprite = Blank("eye"));
         GameObject pupil = Obj("Pupil", eye.transform);
         Add<SpriteRenderer>(pupil, s => { s.sprite = Blank("pupil"); s.color = Color.black; });
+        Add<Rigidbody2D>(pupil);
         Add<PupilBehaviour>(pupil, p => p.parentTransform = eye.transform);
     }
 
@@ -112,7 +113,10 @@ static class Prefabs
         return go;
     }
 
-    /// <summary>The graviton and its inner body (the resource it instantiates and ties with the spring).</summary>
+    /// <summary>
+    /// The graviton and its inner body (the resource it instantiates and ties with the spring); the
+    /// inner has no gravity of its own, so it doesn't pull the waiting ball down.
+    /// </summary>
     static GameObject Graviton()
     {
         GameObject go = Prefab("graviton");
@@ -121,7 +125,7 @@ static class Prefabs
         Add<GravitonBehaviour>(go);
 
         GameObject inner = Prefab("GravitonInner");
-        Add<Rigidbody2D>(inner, b => b.mass = 0.3f);
+        Add<Rigidbody2D>(inner, b => { b.mass = 0.3f; b.gravityScale = 0; });
         Add<CircleCollider2D>(inner, c => c.radius = 0.15f);
         Add<SpriteRenderer>(inner, s => s.sprite = Blank("gravitonInner"));
         Add<TrailRenderer>(inner, t => t.time = 0.3f);

@@ -10,8 +10,13 @@
 //   Exit2D on both sides (the collider's object and its body's object);
 // - the only collision response: a dynamic circle overlapping a non-trigger collider without a body
 //   is pushed out along the contact normal, loses its speed into the surface (given back x the
-//   larger bounciness of the two materials) and rolls along it. Bodies pass through each other.
-// Joints keep their settings only. Raycast finds the first collider (creation order) holding a point.
+//   larger bounciness of the two materials) and rolls along it. Bodies pass through each other;
+// - an enabled FixedJoint2D holds its body where it was at the joint's first step (beside its
+//   connected body, or in the world without one); a SpringJoint2D pulls its body and its connected
+//   body toward its distance with its frequency and damping ratio; two bodies joined without
+//   enableCollision raise no contacts;
+// - a body below another moves on its own: the physics motion of the bodies above doesn't carry it.
+// Raycast finds the first collider (creation order) holding a point.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -143,8 +148,13 @@ namespace UnityEngine
         public Rigidbody2D connectedBody;
         public bool enableCollision;
     }
-    public class FixedJoint2D : Joint2D { }
-    public class SpringJoint2D : Joint2D { public float distance = 1f, frequency = 1f; }
+    public class FixedJoint2D : Joint2D
+    {
+        internal bool held;
+        internal Vector3 at; // the body's place and turn in the connected body's frame (or the world's)
+        internal Quaternion turn;
+    }
+    public class SpringJoint2D : Joint2D { public float distance = 1f, frequency = 1f, dampingRatio; }
 
     public class Collision2D
     {
@@ -182,6 +192,8 @@ namespace UnityEngine
         static Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)> touching = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
         /// <summary>The circles pushed out of a static collider this step: in contact, even if they bounced away.</summary>
         static readonly List<(Collider2D, Collider2D)> pushed = new List<(Collider2D, Collider2D)>();
+        /// <summary>The pairs of bodies joined without enableCollision this step.</summary>
+        static readonly HashSet<(Rigidbody2D, Rigidbody2D)> joined = new HashSet<(Rigidbody2D, Rigidbody2D)>();
 
         static (int, int) Key(Collider2D a, Collider2D b) { return a.id < b.id ? (a.id, b.id) : (b.id, a.id); }
 
@@ -208,12 +220,24 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
+            // The bodies below others last: they go back to where they were before their own move.
             List<Rigidbody2D> bodies = Engine.components.OfType<Rigidbody2D>()
-                .Where(b => !b.destroyed && b.bodyType != RigidbodyType2D.Static && b.gameObject.InScene && b.gameObject.activeInHierarchy).ToList();
+                .Where(b => !b.destroyed && b.bodyType != RigidbodyType2D.Static && b.gameObject.InScene && b.gameObject.activeInHierarchy).OrderBy(Depth).ToList();
+            var own = bodies.Where(b => Depth(b) > 0).ToDictionary(b => b, b => (b.transform.position, b.transform.rotation));
+            List<Joint2D> joints = Engine.components.OfType<Joint2D>()
+                .Where(j => !j.destroyed && j.enabled && j.gameObject.InScene && j.gameObject.activeInHierarchy && j.GetComponent<Rigidbody2D>() != null).ToList();
+            joined.Clear();
+            foreach (Joint2D j in joints)
+            {
+                if (j.connectedBody != null && !j.enableCollision) joined.Add((j.GetComponent<Rigidbody2D>(), j.connectedBody));
+                if (j is FixedJoint2D f) Hold(f);
+                else Pull((SpringJoint2D)j);
+            }
             List<Shape> shapes = Live();
             List<Shape> statics = shapes.Where(s => s.body == null && !s.col.isTrigger).ToList();
             foreach (Rigidbody2D b in bodies)
             {
+                if (own.TryGetValue(b, out var pose)) { b.transform.position = pose.Item1; b.transform.rotation = pose.Item2; }
                 // Substeps of about 0.1 units keep a fast ball from passing through a thin line;
                 // only the static colliders within its reach this step are tried.
                 float reach = (b.velocity.magnitude + (gravity.magnitude * Mathf.Abs(b.gravityScale) + b.force.magnitude / b.mass) * dt) * dt;
@@ -232,8 +256,50 @@ namespace UnityEngine
                     if (near.Count > 0) Resolve(b, near);
                 }
             }
+            foreach (Joint2D j in joints) if (j is FixedJoint2D f) Hold(f);
             foreach (Rigidbody2D b in bodies) { b.force = Vector2.zero; b.torque = 0; }
             Contacts(shapes.Select(s => s.rb == null || s.col.destroyed ? s : s.col.Shape()).ToList()); // bodies moved
+        }
+
+        /// <summary>The number of bodies above this one.</summary>
+        static int Depth(Rigidbody2D b)
+        {
+            int n = 0;
+            for (Transform t = b.transform.parent; t != null; t = t.parent) if (t.GetComponent<Rigidbody2D>() != null) n++;
+            return n;
+        }
+
+        /// <summary>Puts the joint's body back where it was at the joint's first step, beside its connected body or in the world.</summary>
+        static void Hold(FixedJoint2D j)
+        {
+            Rigidbody2D b = j.GetComponent<Rigidbody2D>(), c = j.connectedBody;
+            Vector3 from = c != null ? c.transform.position : Vector3.zero;
+            Quaternion turn = c != null ? c.transform.rotation : Quaternion.identity;
+            if (!j.held)
+            {
+                j.held = true;
+                j.at = Quaternion.Inverse(turn) * (b.transform.position - from);
+                j.turn = Quaternion.Inverse(turn) * b.transform.rotation;
+            }
+            b.transform.position = from + turn * j.at;
+            b.transform.rotation = turn * j.turn;
+            b.velocity = c != null ? c.velocity : Vector2.zero;
+            b.angularVelocity = c != null ? c.angularVelocity : 0;
+        }
+
+        /// <summary>The spring's force on its two bodies: stiffness and damping from its frequency and damping ratio.</summary>
+        static void Pull(SpringJoint2D j)
+        {
+            Rigidbody2D b = j.GetComponent<Rigidbody2D>(), c = j.connectedBody;
+            if (c == null) return;
+            Vector2 d = c.position - b.position;
+            float length = d.magnitude;
+            if (length < 1e-4f) return; // no direction to pull in
+            Vector2 n = d / length;
+            float m = b.mass * c.mass / (b.mass + c.mass), w = 2 * Mathf.PI * j.frequency;
+            Vector2 f = n * (m * w * w * (length - j.distance) + 2 * m * j.dampingRatio * w * Vector2.Dot(c.velocity - b.velocity, n));
+            b.force += f;
+            c.force -= f;
         }
 
         static void Integrate(Rigidbody2D b, float h)
@@ -299,6 +365,7 @@ namespace UnityEngine
                 {
                     Shape a = shapes[i], b = shapes[j];
                     if (a.body == null && b.body == null || a.rb != null && a.rb == b.rb) continue;
+                    if (joined.Contains((a.rb, b.rb)) || joined.Contains((b.rb, a.rb))) continue;
                     if (a.min.y > b.max.y + ContactOffset || a.max.y < b.min.y - ContactOffset) continue;
                     (int, int) key = Key(a.col, b.col);
                     if (ignored.Contains(key) || !Overlap(a, b)) continue;
