@@ -452,7 +452,7 @@ quit", ("Alice", 3, 1), ("Bob", 1, 5));
     public void RocketClimbsBoosterPropFliesIntoThePortalAndGatesTeleport()
     {
         string data = Device.Played();
-        Device.EditSave(data, save => save["ownedCharacters"][11] = true);
+        Device.EditSave(data, save => { save["ownedCharacters"][11] = true; save["ownedCharacters"][7] = true; });
         for (int i = 1; i <= 6; i++) { int l = i; Device.EditSave(data, save => { save["levels"][l]["highestScore"] = 100; save["levels"][l]["percentagePerCharacterIndex"][1] = 0.5; }); }
         string output = Device.Play(data, Level(4) + "screen\n" + Die + @"
 screen
@@ -478,6 +478,25 @@ touch 540 1700
 lift
 wait 0.3
 screen
+click PauseButton
+click LevelsButton
+wait 0.1
+click LevelButton3
+wait 0.5
+click PauseButton
+click BallChoiceButton
+wait 0.1
+touch 540 960
+move 720 960
+lift
+click PlayButton
+wait 0.5
+" + Stroke(150, 1400, 160, 1400, 350, 1400) + @"
+wait 0.3
+screen
+" + Stroke(780, 132, 790, 132, 580, 132) + Stroke(780, 165, 790, 165, 580, 165) + Stroke(780, 208, 790, 208, 454, 190) + @"
+wait 4
+screen
 quit");
         string[] s = Device.Screens(output);
         // Level 4: the booster hangs across from the portal until play starts, then flies into it.
@@ -497,6 +516,13 @@ quit");
         Assert.True(At(s[28], "rocket(Clone)").y > 1440);
         Assert.Contains("sound rocketBooster", s[28]);
         Assert.Equal(2, output.Split("Loading level 7\n").Length - 1);
+        // Level 3, the graviton dropping onto a shelf: its inner body, tied by the spring, stays by the falling ball.
+        var (ball, inner) = (At(s[29], "graviton(Clone)"), At(s[29], "GravitonInner(Clone)"));
+        Assert.True(ball.y < 1500, "falling");
+        Assert.True(Math.Abs(inner.x - ball.x) <= 20 && Math.Abs(inner.y - ball.y) <= 20, ball + " and " + inner);
+        // Cyan lines lift the crate and roll it onto the hazard's corner (x 444): it sticks where it touched.
+        Assert.InRange(At(s[30], "Crate").x, 444, 500);
+        Assert.InRange(At(s[30], "Crate").y, 210, 240);
     }
 
     [Fact]
