@@ -102,13 +102,7 @@ screen
 click PlayButton
 click LevelButton1
 wait 0.5
-touch 96 1344
-move 96 1344
-move 108 1334
-move 348 1171
-move 588 1008
-move 828 845
-lift
+" + PlayTests.Level1Stroke + @"
 wait 5
 click NextLevelButton
 click PauseButton
@@ -250,13 +244,7 @@ click StartButton
 click PlayButton
 click LevelButton1
 wait 0.5
-touch 96 1344
-move 96 1344
-move 108 1334
-move 348 1171
-move 588 1008
-move 828 845
-lift
+" + PlayTests.Level1Stroke + @"
 wait 5
 click FreeGift/Button
 click CoinsReceived/OkButton

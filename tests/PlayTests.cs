@@ -25,7 +25,7 @@ public class PlayTests
     }
 
     /// <summary>README's level 1 drawing: a cyan slope from under the ball down to the portal.</summary>
-    static readonly string Level1Stroke = Stroke(96, 1344, 108, 1334, 348, 1171, 588, 1008, 828, 845);
+    internal static readonly string Level1Stroke = Stroke(96, 1344, 108, 1334, 348, 1171, 588, 1008, 828, 845);
 
     /// <summary>No line: the first touch starts play and the ball drops onto the hazard.</summary>
     const string Die = "touch 540 1700\nlift\nwait 2\n";
