@@ -7,6 +7,6 @@ static class AdsSetting
 {
     internal static readonly string Value = (Environment.GetEnvironmentVariable("ADS") ?? "").Trim().ToLowerInvariant();
 
-    /// <summary>Whether AdMob's LoadAd fails: under failed and none.</summary>
-    internal static bool LoadFails => Value == "failed" || Value == "none";
+    /// <summary>Under failed and none: AdMob's LoadAd fails and a shown Unity video ends failed.</summary>
+    internal static bool Fails => Value == "failed" || Value == "none";
 }

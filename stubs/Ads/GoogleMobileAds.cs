@@ -67,7 +67,7 @@ namespace GoogleMobileAds.Api
             UnityEngine.Engine.NextFrame(() =>
             {
                 if (destroyed) return;
-                if (AdsSetting.LoadFails) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" }); return; }
+                if (AdsSetting.Fails) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" }); return; }
                 loaded = true; // a loaded banner shows unless hidden
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
             });
@@ -103,7 +103,7 @@ namespace GoogleMobileAds.Api
         {
             UnityEngine.Engine.NextFrame(() =>
             {
-                if (AdsSetting.LoadFails) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" }); return; }
+                if (AdsSetting.Fails) { OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" }); return; }
                 loaded = true;
                 OnAdLoaded?.Invoke(this, EventArgs.Empty);
             });

@@ -19,7 +19,7 @@ namespace UnityEngine.Advertisements
         {
             Console.WriteLine("[ads] Unity video ad shown (" + placementId + ")");
             ShowResult result = AdsSetting.Value == "skipped" ? ShowResult.Skipped
-                : AdsSetting.Value == "failed" || AdsSetting.Value == "none" ? ShowResult.Failed : ShowResult.Finished;
+                : AdsSetting.Fails ? ShowResult.Failed : ShowResult.Finished;
             Engine.NextFrame(() => options?.resultCallback?.Invoke(result));
         }
     }
