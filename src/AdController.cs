@@ -63,13 +63,35 @@ public class AdController : MonoBehaviour
 
     private void OnDisable()
     {
+        GameView.PauseMenuClicked -= OnPauseClicked;
+        PauseMenuView.ResumeClicked -= DisableBanner;
+        PauseMenuView.MainMenuClicked -= DisableBanner;
+        PauseMenuView.LevelsClicked -= DisableBanner;
+        PauseMenuView.BallChooseClicked -= DisableBanner;
+        GameView.ReplayClicked -= DisableBanner;
+        HazardBehaviour.PlayerKilled -= OnPlayerKilled;
+        LevelEndView.ReplayClicked -= DisableBanner;
+        UIController.BackButtonClicked -= OnBackButtonClicked;
         LevelEndView.WatchUnityAdClicked -= ShowRewardedVideoUnity;
         LevelEndView.WatchAdMobAdClicked -= ShowRewardedVideoAdMob;
         HighScoreController.TopListClicked -= OnTopListClicked;
         if (bannerView != null)
         {
             bannerView.Destroy();
+            bannerView = null;
+            bannerLoaded = false;
         }
+    }
+
+    private void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdLoaded -= HandleRewardBasedVideoLoaded;
+        RewardBasedVideoAd.Instance.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
+        RewardBasedVideoAd.Instance.OnAdOpening -= HandleRewardBasedVideoOpened;
+        RewardBasedVideoAd.Instance.OnAdStarted -= HandleRewardBasedVideoStarted;
+        RewardBasedVideoAd.Instance.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+        RewardBasedVideoAd.Instance.OnAdClosed -= HandleRewardBasedVideoClosed;
+        RewardBasedVideoAd.Instance.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication;
     }
 
 #region UNITY ADVERTISEMENTS

@@ -231,6 +231,7 @@ public class BrushController : MonoBehaviour {
         if (brushState != BrushState.CAMERA)
         {
             oldWorldPos = Vector3.zero;
+            previousScreenPos = new Vector3(touchPosition.x, touchPosition.y, 10f);
             StartNewLine();
             Vector3 touchScreenPos = mainCamera.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, 10f));
             RaycastHit2D hitInfo = Physics2D.Raycast(touchScreenPos, Vector2.zero);
@@ -500,13 +501,14 @@ public class BrushController : MonoBehaviour {
         if (usedBrush == BrushState.CYAN)
         {
             // Scale is multiplied then divided back after 0.1 s, so overlapping flashes still
-            // return to the original size; the colour restore can instead bring back red.
+            // return to the original size; a flash that started on red leaves the colour to the
+            // earlier flash's restore.
             cyanBrushButton.transform.localScale *= 1.1f;
             Color lastColor = cyanBrushButton.GetComponent<Image>().color;
             cyanBrushButton.GetComponent<Image>().color = Color.red;
             yield return new WaitForSeconds(0.1f);
             cyanBrushButton.transform.localScale /= 1.1f;
-            cyanBrushButton.GetComponent<Image>().color = lastColor;
+            if (lastColor != Color.red) cyanBrushButton.GetComponent<Image>().color = lastColor;
         }
         else if (usedBrush == BrushState.GREEN)
         {
@@ -515,7 +517,7 @@ public class BrushController : MonoBehaviour {
             greenBrushButton.GetComponent<Image>().color = Color.red;
             yield return new WaitForSeconds(0.1f);
             greenBrushButton.transform.localScale /= 1.1f;
-            greenBrushButton.GetComponent<Image>().color = lastColor;
+            if (lastColor != Color.red) greenBrushButton.GetComponent<Image>().color = lastColor;
         }
         else if (usedBrush == BrushState.MAGENTA)
         {
@@ -524,7 +526,7 @@ public class BrushController : MonoBehaviour {
             magentaBrushButton.GetComponent<Image>().color = Color.red;
             yield return new WaitForSeconds(0.1f);
             magentaBrushButton.transform.localScale /= 1.1f;
-            magentaBrushButton.GetComponent<Image>().color = lastColor;
+            if (lastColor != Color.red) magentaBrushButton.GetComponent<Image>().color = lastColor;
         }
 
         // Played after the flash for every colour, including a state with no matching branch.
@@ -582,9 +584,9 @@ public class BrushController : MonoBehaviour {
             dir = dir * linewidth;
 
             topVerts[i] = edgePoints[i] + new Vector2(dir.y, -dir.x);
-            // Index i walks back from the end, but dir was taken at point i, so on bends the back
-            // side uses the direction from the mirrored position.
-            topVerts[i + edgePoints.Length] = edgePoints[edgePoints.Length - 1 - i] + new Vector2(-dir.y, dir.x);
+            // The back side is filled from the end of the array, so point i is offset with its own
+            // direction.
+            topVerts[edgePoints.Length * 2 - 1 - i] = edgePoints[i] + new Vector2(-dir.y, dir.x);
         }
 
         return topVerts;

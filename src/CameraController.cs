@@ -72,6 +72,7 @@ public class CameraController : MonoBehaviour {
 	}
 
 	void OnPlayerKilled(GameObject killer) {
+		StopAllCameraLerps();
 		StartCoroutine(KillCam(killer));
 	}
 

@@ -197,9 +197,9 @@ public class CharacterSelect : MonoBehaviour {
     }
 
     public void CheckCurrentCharacter() {
-        // CurrentBall is taken as one-based; it is placed half a slot right so the index math
-        // rounds back to CurrentBall - 1.
-        rectTrans.localPosition = new Vector3((GameStateController.instance.CurrentBall - 1) * -charMoveDelta + (charMoveDelta / 2), rectTrans.localPosition.y, rectTrans.localPosition.z);
+        // CurrentBall is taken as one-based; its slot is centred, and the index math rounds back
+        // to CurrentBall - 1.
+        rectTrans.localPosition = new Vector3((GameStateController.instance.CurrentBall - 1) * -charMoveDelta, rectTrans.localPosition.y, rectTrans.localPosition.z);
         int newIndex = (int)(((rectTrans.localPosition.x - (charMoveDelta / 2)) / -charMoveDelta));
         if (newIndex != currentCharacter) {
             ResetCurrentCharacterSize();

@@ -31,6 +31,7 @@ public class EndlessPropBehaviour : MonoBehaviour {
             if (collided)
         {
             gameObject.SetActive(false);
+            return;
         }
         if(frame >= 2)
             {

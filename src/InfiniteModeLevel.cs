@@ -232,17 +232,18 @@ public class InfiniteModeLevel : MonoBehaviour
 
     /// <summary>
     /// Runs as a coroutine and yields a frame after each prop it removes or places, so the work is
-    /// spread over frames. blockIndex is read again after each yield, and the list may have rotated
-    /// in between.
+    /// spread over frames. The block is taken once at the start, as the list may rotate before the
+    /// work is done.
     /// </summary>
     IEnumerator PopulateProps(int blockIndex)
     {
+        Transform block = levelBlocks[blockIndex].transform;
         List<GameObject> removedProps = new List<GameObject>();
         foreach (GameObject prop in currentProps)
         {
             // Props are matched to a block only by their parent, so unparenting here is what marks
             // them as free.
-            if (prop != null && prop.transform.parent == levelBlocks[blockIndex].transform)
+            if (prop != null && prop.transform.parent == block)
             {
                 prop.transform.SetParent(null);
                 prop.SetActive(false);
@@ -273,7 +274,7 @@ public class InfiniteModeLevel : MonoBehaviour
 
         foreach (GameObject spawn in propSpawns)
         {            
-            if (spawn.transform.parent == levelBlocks[blockIndex].transform && Random.Range(0, 1000) < difficulty )
+            if (spawn.transform.parent == block && Random.Range(0, 1000) < difficulty )
             {
                 // Picks a prop type uniformly. If every object in that pool is active, the spawn
                 // point stays empty, with no fallback to another type.
@@ -283,7 +284,7 @@ public class InfiniteModeLevel : MonoBehaviour
                 {
                     if (!poolList[poolIndex][i].activeInHierarchy)
                     {
-                        poolList[poolIndex][i].transform.SetParent(levelBlocks[blockIndex].transform);
+                        poolList[poolIndex][i].transform.SetParent(block);
                         poolList[poolIndex][i].transform.position = spawn.transform.position;
                         poolList[poolIndex][i].SetActive(true);
                         currentProps.Add(poolList[poolIndex][i]);

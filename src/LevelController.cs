@@ -41,9 +41,9 @@ public class LevelController : MonoBehaviour
     {
         if (UIController.CurrentViewState == UIController.ViewState.LEVELCHOOSE)
         {
-            // A swipe with x below 15 goes to the next page and one above 15 to the previous page.
-            // Exactly 15 does nothing.
-            if (swipeVec.x < 15f && nextPageButton.activeInHierarchy)
+            // A swipe with x below -15 goes to the next page and one above 15 to the previous page.
+            // Anything between does nothing.
+            if (swipeVec.x < -15f && nextPageButton.activeInHierarchy)
             {
                 NextPageButton();
             }

@@ -304,6 +304,7 @@ public class LevelEndPopUpController : MonoBehaviour
     void AddPopUps()
     {
         addedCount = 0;
+        GetComponent<Image>().enabled = true;
         // Range(0, 6) with ints excludes 6, so values 0..5 give a 1 in 6 chance.
         if (OnBoardingController.startCount >= 2 && (UnityEngine.Random.Range(0, 6) == 1) && 
             CoinDropController.DropRateMultiplier < 5 && AdController.IsAdMobAdReady())

@@ -82,7 +82,9 @@ public class PropAudio : MonoBehaviour {
             }
             bounceSource.volume = bounceVolume;
             bounceSource.Play ();
-            StartCoroutine (CountSimultaneousAudios());
+            // Counted on the audio controller, so the count goes down even if this prop is
+            // destroyed within the 0.1 seconds.
+            audioController.StartCoroutine (CountSimultaneousAudios());
         }
     }
 

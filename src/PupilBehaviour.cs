@@ -11,7 +11,7 @@ public class PupilBehaviour : MonoBehaviour {
     private Vector3 dirVec = Vector3.zero;
 
     void Update () {
-        dirVec = parentTransform.position - transform.position;
+        dirVec = transform.position - parentTransform.position;
         if (dirVec.magnitude > maxDistance) {
             // Holds the pupil on the circle of radius maxDistance around the parent, pointing the
             // way it was pulled.

@@ -31,9 +31,12 @@ public class StaticCanvasController : MonoBehaviour {
         CheckCoinsFromSavedData ();
         coinPickUps = PlayerPrefs.GetInt (coinPickUpKey, 0);
 
-        // The handler is never removed, so it stays attached to the static event after this object
-        // is destroyed.
+        // The handler is removed again in OnDestroy.
         CoinBehaviour.CoinPicked += onCoinPicked;
+    }
+
+    void OnDestroy () {
+        CoinBehaviour.CoinPicked -= onCoinPicked;
     }
 
     private void onCoinPicked(Vector3 position) {

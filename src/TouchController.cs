@@ -184,9 +184,8 @@ public class TouchController : MonoBehaviour
             {
                 if (touch.phase == TouchPhase.Began)
                 {
-                    // The UI check raycasts at Input.mousePosition, not at this touch's position,
-                    // so with several fingers it tests wherever Unity places the emulated mouse.
-                    if (!IsPointerOverUIObject())
+                    // The UI check raycasts at this touch's position.
+                    if (!IsPointerOverUIObject(touch.position))
                     {
                         // Set per new touch, so a second finger landing off-UI re-enables moves
                         // for a first finger that began on UI.
@@ -258,10 +257,12 @@ public class TouchController : MonoBehaviour
                     }
                 }
 
-                else if (touch.phase == TouchPhase.Ended)
+                else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                 {
                     // Ending either tracked finger clears all tracking and the pinch baseline, so
-                    // lifting one of two fingers does not carry on as a single touch.
+                    // lifting one of two fingers does not carry on as a single touch; a finger that
+                    // is not tracked (one that began on UI) changes nothing.
+                    if (touch.fingerId != firstID && touch.fingerId != secondID) continue;
                     if (touch.fingerId == firstID)
                     {
                         if (OnSingleTouchEnded != null)
@@ -346,7 +347,7 @@ public class TouchController : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            if (!IsPointerOverUIObject())
+            if (!IsPointerOverUIObject(Input.mousePosition))
             {
                 touchStartedOnUI = false;
                 if (OnSingleTouchBegan != null)
@@ -414,13 +415,13 @@ public class TouchController : MonoBehaviour
     }
 
     /// <summary>
-    /// True when anything the current EventSystem raycasters hit lies under the pointer, including
+    /// True when anything the current EventSystem raycasters hit lies under the position, including
     /// UI elements that do not respond to clicks.
     /// </summary>
-    private bool IsPointerOverUIObject()
+    private bool IsPointerOverUIObject(Vector2 position)
     {
         PointerEventData eventDataCurrentPosition = new PointerEventData(EventSystem.current);
-        eventDataCurrentPosition.position = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+        eventDataCurrentPosition.position = position;
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
         return results.Count > 0;

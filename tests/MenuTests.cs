@@ -89,6 +89,11 @@ quit");
 click StartButton
 click PlayButton
 wait 0.1
+# a mostly vertical swipe turns no page
+touch 540 1300
+move 545 1000
+move 548 700
+lift
 screen
 click NextPageButton
 screen

@@ -119,6 +119,16 @@ click GreenButton
 " + Stroke(100, 1500, 300, 1500, 500, 1500, 700, 1500, 900, 1500, 1000, 1400, 1000, 1300, 1000, 1200, 1000, 1100) + @"
 wait 0.15
 screen
+click CameraButton
+touch 100 1800
+move 100 1800
+lift
+click CyanButton
+touch 924 672
+move 800 672
+move 790 672
+lift
+screen
 quit");
         string[] s = Device.Screens(output);
         // The camera brush draws nothing and spends nothing.
@@ -139,6 +149,11 @@ quit");
         Assert.Equal("0", Text(s[5], "GreenButton/GreenAmount"));
         Assert.Contains("sound BrushEmpty", s[5]);
         Assert.True(At(s[4], "MagentaBrush(Clone)").y < 1150, "a magenta line falls as a body");
+        // The ball's pupils hang below their eyes, held within reach.
+        Assert.InRange(At(s[4], "EyeLeft").y - At(s[4], "Pupil").y, 1, 6);
+        // A stroke that begins on the portal starts at its edge (x 828): a fifth of a unit of ink,
+        // and nothing for the way from where the last touch ended.
+        Assert.InRange(int.Parse(Text(s[5], "CyanButton/CyanAmount")) - int.Parse(Text(s[6], "CyanButton/CyanAmount")), 0, 1);
     }
 
     [Fact]
