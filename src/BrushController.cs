@@ -386,15 +386,15 @@ public class BrushController : MonoBehaviour {
                                 GameObject newObject = null;
                                 if (brushState == BrushState.CYAN)
                                 {
-                                    newObject = Instantiate(cyanBrushPrefab) as GameObject;
+                                    newObject = Instantiate(cyanBrushPrefab);
                                 }
                                 else if (brushState == BrushState.MAGENTA)
                                 {
-                                    newObject = Instantiate(magentaBrushPrefab) as GameObject;
+                                    newObject = Instantiate(magentaBrushPrefab);
                                 }
                                 else if (brushState == BrushState.GREEN)
                                 {
-                                    newObject = Instantiate(greenBrushPrefab) as GameObject;
+                                    newObject = Instantiate(greenBrushPrefab);
                                 }
 
                                 newLineInstantiated = true;

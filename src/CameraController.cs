@@ -145,8 +145,7 @@ public class CameraController : MonoBehaviour {
 	/// </summary>
 	IEnumerator LevelStartCam(int newLevelIndex) {
 		bool looping = true;
-		Vector3 cameraDestination = Vector3.zero;
-		cameraDestination = cameraLevelPositions[newLevelIndex];
+		Vector3 cameraDestination = cameraLevelPositions[newLevelIndex];
 		while (looping) {
 			if (currentBallObject != null) {
 				transform.position = Vector3.Lerp(new Vector3(transform.position.x, transform.position.y, -10), new Vector3(cameraDestination.x, cameraDestination.y, -10), smoothness);

@@ -93,7 +93,6 @@ public class GameStateController : MonoBehaviour {
 	/// closes.
 	/// </summary>
 	void OnApplicationQuit() {
-		string key = "ApplicationQuit";
 		Dictionary<string, object> segments = new Dictionary<string, object>();
 
 		segments.Add("Level", levelToLoad);
@@ -101,7 +100,7 @@ public class GameStateController : MonoBehaviour {
 		segments.Add("RetryTimes", retryTimes);
 		segments.Add("AppStarts", OnBoardingController.startCount);
 
-		Analytics.CustomEvent(key, segments);
+		Analytics.CustomEvent("ApplicationQuit", segments);
 	}
 
 	#region handlers
@@ -255,25 +254,23 @@ public class GameStateController : MonoBehaviour {
 			// Moving to a new level reports the retries on the old one and restarts the count;
 			// reloading the same level counts as a retry, even with another ball.
 			if (currentLevel != levelToLoad) {
-				string key = "ChangeLevel";
 				segments = new Dictionary<string, object>();
 
 				segments.Add("Level", levelToLoad);
 				segments.Add("Character", ballToLoad);
 				segments.Add("Retries", retryTimes);
 
-				Analytics.CustomEvent(key, segments);
+				Analytics.CustomEvent("ChangeLevel", segments);
 
 				retryTimes = 0;
 			}
 			else if (currentBall != ballToLoad) {
-				string key = "ChangeCharacter";
 				segments = new Dictionary<string, object>();
 
 				segments.Add("Level", levelToLoad);
 				segments.Add("Character", ballToLoad);
 
-				Analytics.CustomEvent(key, segments);
+				Analytics.CustomEvent("ChangeCharacter", segments);
 
 				retryTimes += 1;
 			}

@@ -23,7 +23,7 @@ public class GravitonBehaviour : MonoBehaviour {
 	}
 
 	void Initialize() {
-		inner = (GameObject)Instantiate(Resources.Load("Balls/GravitonInner") as GameObject);
+		inner = Instantiate(Resources.Load("Balls/GravitonInner") as GameObject);
 		if(inner != null) {
 			inner.transform.position = this.transform.position;
 			inner.transform.rotation = this.transform.rotation;

@@ -113,7 +113,7 @@ public class InfiniteModeLevel : MonoBehaviour
         // in the pool.
         for (int i = 0; i < pooledAmount; i++)
         {
-            GameObject obj = (GameObject)Instantiate(prefab);
+            GameObject obj = Instantiate(prefab);
 
             Collider2D[] colliders = obj.GetComponentsInChildren<Collider2D>();
             foreach (Collider2D collider in colliders)

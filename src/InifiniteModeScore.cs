@@ -25,9 +25,7 @@ public class InifiniteModeScore : MonoBehaviour
 
     void Start()
     {
-        // OnDestroy removes a new delegate of the same method; delegate equality makes that remove
-        // this subscription.
-        HazardBehaviour.PlayerKilled += new HazardBehaviour.HazardAction(OnPlayerKilled);
+        HazardBehaviour.PlayerKilled += OnPlayerKilled;
         PopulateHighScoreUI();
 
        if (!highscoreChecked)
@@ -41,7 +39,7 @@ public class InifiniteModeScore : MonoBehaviour
 
     private void OnDestroy()
     {
-        HazardBehaviour.PlayerKilled -= new HazardBehaviour.HazardAction(OnPlayerKilled);
+        HazardBehaviour.PlayerKilled -= OnPlayerKilled;
     }
 
     void Update()

@@ -19,16 +19,16 @@ public class LevelController : MonoBehaviour
 
     private void OnEnable()
     {
-        CharacterListView.PlayButtonClicked += new CharacterListView.CharacterSelectAction(OnStartGameClicked);
-        TouchController.OnMenuSwipeEnd += new TouchController.SwipeAction(OnSwipe);
-        PauseMenuView.LevelsClicked += new PauseMenuView.BallChooseAction(OnLevelsClicked);
+        CharacterListView.PlayButtonClicked += OnStartGameClicked;
+        TouchController.OnMenuSwipeEnd += OnSwipe;
+        PauseMenuView.LevelsClicked += OnLevelsClicked;
     }
 
     private void OnDisable()
     {
-        CharacterListView.PlayButtonClicked -= new CharacterListView.CharacterSelectAction(OnStartGameClicked);
-        TouchController.OnMenuSwipeEnd -= new TouchController.SwipeAction(OnSwipe);
-        PauseMenuView.LevelsClicked -= new PauseMenuView.BallChooseAction(OnLevelsClicked);
+        CharacterListView.PlayButtonClicked -= OnStartGameClicked;
+        TouchController.OnMenuSwipeEnd -= OnSwipe;
+        PauseMenuView.LevelsClicked -= OnLevelsClicked;
     }
 
     private void Start ()

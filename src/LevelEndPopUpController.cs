@@ -64,12 +64,9 @@ public class LevelEndPopUpController : MonoBehaviour
 
         // Times are stored as DateTime.ToBinary strings. A stored value that is not a number makes
         // Convert.ToInt64 throw.
-        long temp = Convert.ToInt64(PlayerPrefs.GetString(giftTimeKey, initialDate.ToBinary().ToString()));
-        lastFreeGiftTime = DateTime.FromBinary(temp);
-        temp = Convert.ToInt64(PlayerPrefs.GetString(unityAdTimeKey, initialDate.ToBinary().ToString()));
-        lastUnityAdShowTime = DateTime.FromBinary(temp);
-        temp = Convert.ToInt64(PlayerPrefs.GetString(adMobAdTimeKey, initialDate.ToBinary().ToString()));
-        lastAdMobAdShowTime = DateTime.FromBinary(temp);
+        lastFreeGiftTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(giftTimeKey, initialDate.ToBinary().ToString())));
+        lastUnityAdShowTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(unityAdTimeKey, initialDate.ToBinary().ToString())));
+        lastAdMobAdShowTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(adMobAdTimeKey, initialDate.ToBinary().ToString())));
     }
 
     void OnEnable()
@@ -175,11 +172,10 @@ public class LevelEndPopUpController : MonoBehaviour
         giftCount++;
         PlayerPrefs.SetInt("gifts", giftCount);
 
-        string evName = "GiftReceived";
         var data = new Dictionary<string, object>();
         data.Add("ReceiveTimes", giftCount);
         data.Add("AppStarts", OnBoardingController.startCount);
-        Analytics.CustomEvent(evName, data);
+        Analytics.CustomEvent("GiftReceived", data);
 
         if (addedCount == 0)
         {
@@ -209,11 +205,10 @@ public class LevelEndPopUpController : MonoBehaviour
         adCount++;
         PlayerPrefs.SetInt("adwatches", adCount);
 
-        string evName = "UnityAdWatched";
         var data = new Dictionary<string, object>();
         data.Add("WatchTimes", adCount);
         data.Add("AppStarts", OnBoardingController.startCount);
-        Analytics.CustomEvent(evName, data);
+        Analytics.CustomEvent("UnityAdWatched", data);
 
         if (addedCount == 0)
         {
@@ -239,11 +234,10 @@ public class LevelEndPopUpController : MonoBehaviour
         adCount++;
         PlayerPrefs.SetInt("admobadwatches", adCount);
 
-        string evName = "AdMobAdWatched";
         var data = new Dictionary<string, object>();
         data.Add("WatchTimes", adCount);
         data.Add("AppStarts", OnBoardingController.startCount);
-        Analytics.CustomEvent(evName, data);
+        Analytics.CustomEvent("AdMobAdWatched", data);
 
         if (addedCount == 0)
         {
@@ -262,10 +256,9 @@ public class LevelEndPopUpController : MonoBehaviour
         addedCount--;
         StartCoroutine(DelayOfferDestroy());
 
-        string evName = "SpecialOfferClicked";
         var data = new Dictionary<string, object>();
         data.Add("AppStarts", OnBoardingController.startCount);
-        Analytics.CustomEvent(evName, data);
+        Analytics.CustomEvent("SpecialOfferClicked", data);
 
         if (addedCount == 0)
         {

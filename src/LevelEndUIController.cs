@@ -152,8 +152,7 @@ public class LevelEndUIController : MonoBehaviour
             int currentScore = (int)(maxScore * fillPercentage);
             if (currentScore != previousScore)
             {
-                string scoreString = currentScore.ToString();
-                scoreText.text = scoreString;
+                scoreText.text = currentScore.ToString();
                 previousScore = currentScore;
             }
             yield return new WaitForEndOfFrame();

@@ -100,11 +100,10 @@ public class LevelFailedPopUpController : MonoBehaviour {
         skipCount++;
         PlayerPrefs.SetInt("levelskips", skipCount);
 
-        string evName = "LevelSkipped";
         var data = new Dictionary<string, object>();
         data.Add("SkipTimes", skipCount);
         data.Add("AppStarts", OnBoardingController.startCount);
-        Analytics.CustomEvent(evName, data);
+        Analytics.CustomEvent("LevelSkipped", data);
     }
 
     void ReplayLevel()

@@ -54,13 +54,12 @@ public class StaticCanvasController : MonoBehaviour {
         // The pickup count is stored in PlayerPrefs, apart from the save file, and goes out with
         // each analytics event.
         PlayerPrefs.SetInt (coinPickUpKey, coinPickUps);
-        string eventName = "CoinPickUp";
         Dictionary<string,object> eventParams = new Dictionary<string, object>();
         eventParams.Add ("PickUpCount", coinPickUps);
         eventParams.Add ("Level", GameStateController.instance.CurrentLevel);
         eventParams.Add ("AppStarts", OnBoardingController.startCount);
 
-        Analytics.CustomEvent (eventName, eventParams);
+        Analytics.CustomEvent ("CoinPickUp", eventParams);
     }
 
     private void coinPickUpEffect(Vector3 position) {
@@ -79,13 +78,11 @@ public class StaticCanvasController : MonoBehaviour {
     }
 
     public static void UpdateCoinsText(int newValue) {
-        string coinsTotal = newValue.ToString () + instance.coinsTextEnding;
-        instance.coinsText.text = coinsTotal;
+        instance.coinsText.text = newValue.ToString () + instance.coinsTextEnding;
     }
 
     public static void UpdateCoinMultiplierText() {
-        string coinMultiplierText = instance.multiplierTextStart + CoinDropController.DropRateMultiplier.ToString () + instance.multiplierTextEnding;
-        instance.multiplierText.text = coinMultiplierText;
+        instance.multiplierText.text = instance.multiplierTextStart + CoinDropController.DropRateMultiplier.ToString () + instance.multiplierTextEnding;
     }
 
     /// <summary>
