@@ -15,7 +15,7 @@ public class AIRocketBehaviour : MonoBehaviour
     /// </summary>
     ParticleSystem.EmissionModule mainEmission;
     ParticleSystem.EmissionModule leftEmission;
-    ParticleSystem.EmissionModule rigthEmission;
+    ParticleSystem.EmissionModule rightEmission;
 
     void Start()
     {
@@ -26,7 +26,7 @@ public class AIRocketBehaviour : MonoBehaviour
         // Left booster partice emission module
         leftEmission = leftBooster.GetComponentInChildren<ParticleSystem>().emission;
         // Right booster partice emission module
-        rigthEmission = rightBooster.GetComponentInChildren<ParticleSystem>().emission;
+        rightEmission = rightBooster.GetComponentInChildren<ParticleSystem>().emission;
     }
 
     void FixedUpdate() // Thrust to steer
@@ -64,7 +64,7 @@ public class AIRocketBehaviour : MonoBehaviour
         if (leftBooster.transform.position.y > rightBooster.transform.position.y)
         {
             // Rotate clockwise
-            UseRigthBooster();
+            UseRightBooster();
         }
         else
         {
@@ -79,14 +79,14 @@ public class AIRocketBehaviour : MonoBehaviour
         // of 0.5 × 9.81 × mass. Only this side's flame is shown.
         rBody.AddForceAtPosition(new Vector2(transform.right.x, transform.right.y) * 9.81f * 0.5f * rBody.mass, leftBooster.transform.position);
         leftEmission.enabled = true;
-        rigthEmission.enabled = false;
+        rightEmission.enabled = false;
     }
 
-    void UseRigthBooster()
+    void UseRightBooster()
     {
         // Same magnitude as the left booster but pointing along negative right.
         rBody.AddForceAtPosition(new Vector2(transform.right.x, transform.right.y) * -9.81f * 0.5f * rBody.mass, rightBooster.transform.position);
         leftEmission.enabled = false;
-        rigthEmission.enabled = true;
+        rightEmission.enabled = true;
     }
 }

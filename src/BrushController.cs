@@ -121,7 +121,7 @@ public class BrushController : MonoBehaviour {
         currentLevelIndex = newScene.buildIndex;
     }
 
-    void SetBrushButtonsInteractrable()
+    void SetBrushButtonsInteractable()
     {
         cyanBrushButton.GetComponent<Button>().interactable = true;
         magentaBrushButton.GetComponent<Button>().interactable = true;
@@ -143,7 +143,7 @@ public class BrushController : MonoBehaviour {
     void OnCameraClicked()
     {
         brushState = BrushState.CAMERA;
-        SetBrushButtonsInteractrable();
+        SetBrushButtonsInteractable();
     }
 
     void OnCyanClicked()
@@ -151,7 +151,7 @@ public class BrushController : MonoBehaviour {
         if (cyanAmount > 0.0f)
         {
             brushState = BrushState.CYAN;
-            SetBrushButtonsInteractrable();
+            SetBrushButtonsInteractable();
 
             magentaBrushButton.GetComponent<Image>().color = origColor;
             greenBrushButton.GetComponent<Image>().color = origColor;
@@ -174,7 +174,7 @@ public class BrushController : MonoBehaviour {
         if (magentaAmount > 0.0f)
         {
             brushState = BrushState.MAGENTA;
-            SetBrushButtonsInteractrable();
+            SetBrushButtonsInteractable();
 
             cyanBrushButton.GetComponent<Image>().color = origColor;
             greenBrushButton.GetComponent<Image>().color = origColor;
@@ -196,7 +196,7 @@ public class BrushController : MonoBehaviour {
         if (greenAmount > 0.0f)
         {
             brushState = BrushState.GREEN;
-            SetBrushButtonsInteractrable();
+            SetBrushButtonsInteractable();
 
             cyanBrushButton.GetComponent<Image>().color = origColor;
             magentaBrushButton.GetComponent<Image>().color = origColor;
@@ -309,17 +309,17 @@ public class BrushController : MonoBehaviour {
 
         if (newLineStarted)
         {
-            // Named as time but holds the world distance since the last accepted point; it is both
-            // the ink spent and the drawing volume.
-            float timeDelta = DistanceBetweenTouches(touchPosition);
+            // The world distance since the last accepted point; it is both the ink spent and the
+            // drawing volume.
+            float moveDistance = DistanceBetweenTouches(touchPosition);
             // Moves shorter than touchTreshold are ignored and never reach previousScreenPos logic
             // for ink, so tiny jitter spends nothing.
-            if (timeDelta > touchTreshold)
+            if (moveDistance > touchTreshold)
             {
 
                 oldWorldPos = mainCamera.ScreenToWorldPoint(new Vector3(touchPosition.x, touchPosition.y, 10f));
                 AudioController.Instance.SetDrawingSound(true);
-                AudioController.Instance.SetDrawingVolume(timeDelta);
+                AudioController.Instance.SetDrawingVolume(moveDistance);
 
                 if (brushState != BrushState.CAMERA)
                     if (OnDrawingBegan != null) OnDrawingBegan();
@@ -334,7 +334,7 @@ public class BrushController : MonoBehaviour {
                         // Ink is only checked before subtracting, so the amount can go below zero
                         // by up to one step, e.g. 0.05 left minus 0.3 gives -0.25; every later
                         // test uses > 0 or <= 0 to cope.
-                        cyanAmount -= timeDelta;
+                        cyanAmount -= moveDistance;
                         if (OnCyanBrushChange != null) OnCyanBrushChange(cyanAmount);
                         
                     }
@@ -344,7 +344,7 @@ public class BrushController : MonoBehaviour {
                     if (magentaAmount > 0.0f)
                     {
                         valid = true;
-                        magentaAmount -= timeDelta;
+                        magentaAmount -= moveDistance;
                         if (OnMagentaBrushChange != null) OnMagentaBrushChange(magentaAmount);
                     }
                 }
@@ -353,7 +353,7 @@ public class BrushController : MonoBehaviour {
                     if (greenAmount > 0.0f)
                     {
                         valid = true;
-                        greenAmount -= timeDelta;
+                        greenAmount -= moveDistance;
                         if (OnGreenBrushChange != null) OnGreenBrushChange(greenAmount);
                     }
                 }
@@ -544,12 +544,12 @@ public class BrushController : MonoBehaviour {
         PolygonCollider2D pc = ec.gameObject.AddComponent<PolygonCollider2D>();
         pc.sharedMaterial = ec.sharedMaterial;
 
-        Vector2[] coliderPoints = CreatePolyVector2(ec.points);
-        pc.points = coliderPoints;
+        Vector2[] colliderPoints = CreatePolyVector2(ec.points);
+        pc.points = colliderPoints;
         // Points already defines one path; pathCount and SetPath restate it so the polygon has
         // exactly one outline.
         pc.pathCount = 1;
-        pc.SetPath(0, coliderPoints);
+        pc.SetPath(0, colliderPoints);
         newRigidbody.GetComponent<LineRenderer>().startColor = Color.magenta;
         newRigidbody.GetComponent<LineRenderer>().endColor = Color.magenta;
 

@@ -16,7 +16,7 @@ public class CameraController : MonoBehaviour {
 	GameObject currentBallObject;
 	Camera mainCamera;
 
-	float refFloat = 0;
+	float fovVelocity = 0;
 	bool looping;
 	float lerpXaxis;
 
@@ -126,7 +126,7 @@ public class CameraController : MonoBehaviour {
 				break;
 			}
 
-			mainCamera.fieldOfView = Mathf.SmoothDamp(mainCamera.fieldOfView, cameraSizeMin, ref refFloat, 1f);
+			mainCamera.fieldOfView = Mathf.SmoothDamp(mainCamera.fieldOfView, cameraSizeMin, ref fovVelocity, 1f);
 			if (mainCamera.fieldOfView <= cameraSizeMin + 1) {
 				if (transform.position.x + 0.02f >= killer.transform.position.x) {
 					if (transform.position.x - 0.02f <= killer.transform.position.x) {
@@ -157,7 +157,7 @@ public class CameraController : MonoBehaviour {
 						}
 					}
 				}
-				mainCamera.fieldOfView = Mathf.SmoothDamp(mainCamera.fieldOfView, cameraLevelFOV[newLevelIndex], ref refFloat, 0.2f);
+				mainCamera.fieldOfView = Mathf.SmoothDamp(mainCamera.fieldOfView, cameraLevelFOV[newLevelIndex], ref fovVelocity, 0.2f);
 			} else {
 				looping = false;
 			}

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 
 public class CoinDropController : MonoBehaviour {
     public GameObject CoinPrefab;
-    float baseDropChange = 0.1f;
+    float baseDropChance = 0.1f;
     int previousDropRate = 1;
     public static int DropRateMultiplier = 1;
 
@@ -48,7 +48,7 @@ public class CoinDropController : MonoBehaviour {
     /// Chance is 0.1 times the multiplier: 2x gives 20%; at 10x or more it always drops.
     /// </summary>
     bool RaffleDrop() {
-        float dropChance = DropRateMultiplier * baseDropChange;
+        float dropChance = DropRateMultiplier * baseDropChance;
         float rndFloat = Random.Range(0.0f, 1.0f);
 
         if(rndFloat < dropChance) {

@@ -30,9 +30,9 @@ public class GravitonBehaviour : MonoBehaviour {
 			this.GetComponent<SpringJoint2D>().connectedBody = inner.GetComponent<Rigidbody2D>();
 		}
 
-		a = Random.Range(0, 255);
-		b = Random.Range(0, 255);
-		c = Random.Range(0, 255);
+		red = Random.Range(0, 255);
+		green = Random.Range(0, 255);
+		blue = Random.Range(0, 255);
 	}
 
 	/// <summary>
@@ -40,49 +40,49 @@ public class GravitonBehaviour : MonoBehaviour {
 	/// fps a full sweep takes about 4 seconds.
 	/// </summary>
 	void ColorFade() {
-		if(aDirUp) {
-			a++;
+		if(redDirUp) {
+			red++;
 		} 
 		else {
-			a--;
+			red--;
 		}
 
-		if(a < 1) {
-			aDirUp = true;
+		if(red < 1) {
+			redDirUp = true;
 		} 
-		else if(a > 254) {
-			aDirUp = false;
+		else if(red > 254) {
+			redDirUp = false;
 		}
 
-		if(bDirUp) {
-			b++;
-		} 
-		else {
-			b--;
-		}
-
-		if(b < 1) {
-			bDirUp = true;
-		} 
-		else if(b > 254) {
-			bDirUp = false;
-		}
-
-		if(cDirUp) {
-			c++;
+		if(greenDirUp) {
+			green++;
 		} 
 		else {
-			c--;
+			green--;
 		}
 
-		if(c < 1) {
-			cDirUp = true;
+		if(green < 1) {
+			greenDirUp = true;
 		} 
-		else if(c > 254) {
-			cDirUp = false;
+		else if(green > 254) {
+			greenDirUp = false;
 		}
 
-		fadeColor = new Vector4((float)a / 255, (float)b / 255, (float)c / 255, 1);
+		if(blueDirUp) {
+			blue++;
+		} 
+		else {
+			blue--;
+		}
+
+		if(blue < 1) {
+			blueDirUp = true;
+		} 
+		else if(blue > 254) {
+			blueDirUp = false;
+		}
+
+		fadeColor = new Vector4((float)red / 255, (float)green / 255, (float)blue / 255, 1);
 		// Needs inner; if the resource failed to load this throws each frame.
 		inner.GetComponent<TrailRenderer>().startColor = fadeColor;
 		this.GetComponent<SpriteRenderer>().color = fadeColor;
@@ -90,11 +90,11 @@ public class GravitonBehaviour : MonoBehaviour {
 	}
 
 	Vector4 fadeColor;
-	private bool aDirUp = true;
-	private int a;
-	private bool bDirUp = false;
-	private int b;
-	private bool cDirUp = true;
-	private int c;
+	private bool redDirUp = true;
+	private int red;
+	private bool greenDirUp = false;
+	private int green;
+	private bool blueDirUp = true;
+	private int blue;
 	private GameObject inner;
 }

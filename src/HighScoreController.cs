@@ -123,7 +123,7 @@ public class HighScoreController : MonoBehaviour {
 		RefreshScores();
 	}
 
-	public void ValidateInput(string temp) {
+	public void ValidateInput(string newText) {
 		Debug.Log("Value changed");
 
 		bool valid = true;

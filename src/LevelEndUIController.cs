@@ -36,14 +36,14 @@ public class LevelEndUIController : MonoBehaviour
     /// </summary>
     void CountScore()
     {
-        float red = BrushController.instance.CurrentBrushAmounts.x;
-        float green = BrushController.instance.CurrentBrushAmounts.y;
-        float blue = BrushController.instance.CurrentBrushAmounts.z;
+        float cyan = BrushController.instance.CurrentBrushAmounts.x;
+        float magenta = BrushController.instance.CurrentBrushAmounts.y;
+        float green = BrushController.instance.CurrentBrushAmounts.z;
         float totalColors = BrushController.instance.brushesPerLevel[GameStateController.instance.CurrentLevel].x +
                             BrushController.instance.brushesPerLevel[GameStateController.instance.CurrentLevel].y +
                             BrushController.instance.brushesPerLevel[GameStateController.instance.CurrentLevel].z;
 
-        float totalAcquired = red + green + blue;
+        float totalAcquired = cyan + magenta + green;
         // A zero total is raised to 1, so the score is never 0. If totalColors is 0, the division
         // gives infinity or NaN.
         if (totalAcquired <= 0)
@@ -56,15 +56,15 @@ public class LevelEndUIController : MonoBehaviour
 
         // Records are stored per level and per ball index. Each is overwritten only when the new
         // value is higher.
-        int[] stars = (int[])SaveLoadUtility.ReadSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel);
+        int[] scores = (int[])SaveLoadUtility.ReadSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel);
         int highestScore = (int)SaveLoadUtility.ReadSaveData("highestScore", GameStateController.instance.CurrentLevel);
         float[] percentages = (float[])SaveLoadUtility.ReadSaveData("percentagePerCharacterIndex", GameStateController.instance.CurrentLevel);
 
         bool needsSave = false;
-        if (stars[GameStateController.instance.CurrentBall] < levelScore)
+        if (scores[GameStateController.instance.CurrentBall] < levelScore)
         {
-            stars[GameStateController.instance.CurrentBall] = levelScore;
-            SaveLoadUtility.UpdateSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel, stars);
+            scores[GameStateController.instance.CurrentBall] = levelScore;
+            SaveLoadUtility.UpdateSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel, scores);
             needsSave = true;
         }
         if (percentages[GameStateController.instance.CurrentBall] < levelPercentage)
@@ -112,24 +112,24 @@ public class LevelEndUIController : MonoBehaviour
         starFillImage.fillAmount = 0;
 
         bool looping = true;
-        float refFloat = 0.0f;
+        float fillProgress = 0.0f;
         float fillPercentage = 0.0f;
         previousScore = 0;
         while (looping)
         {
-            fillPercentage = Mathf.Lerp(0.0f, percentage, refFloat);
+            fillPercentage = Mathf.Lerp(0.0f, percentage, fillProgress);
 
             if(percentage > 0.99f)
             {
-                refFloat += Time.deltaTime / 4.0f;
+                fillProgress += Time.deltaTime / 4.0f;
             }
             else if (percentage > 0.66f)
             {
-                refFloat += Time.deltaTime / 3.0f;
+                fillProgress += Time.deltaTime / 3.0f;
             }
             else
             {
-                refFloat += Time.deltaTime / 2.0f;
+                fillProgress += Time.deltaTime / 2.0f;
             }
 
             // Percentage can exceed 1, so fillAmount is clamped and the score keeps counting past
@@ -144,7 +144,7 @@ public class LevelEndUIController : MonoBehaviour
             }
 
             // The float equality rarely holds. The loop really ends on fillPercentage >=
-            // percentage, which is reached once refFloat hits 1.
+            // percentage, which is reached once fillProgress hits 1.
             if (fillPercentage * maxScore == finalScore || fillPercentage >= percentage)
             {
                 looping = false;

@@ -124,15 +124,15 @@ public class LevelFailedPopUpController : MonoBehaviour {
     {
         int levelScore = 1;
         float levelPercentage = 0.01f;
-        int[] stars = (int[])SaveLoadUtility.ReadSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel);
+        int[] scores = (int[])SaveLoadUtility.ReadSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel);
         int highestScore = (int)SaveLoadUtility.ReadSaveData("highestScore", GameStateController.instance.CurrentLevel);
         float[] percentages = (float[])SaveLoadUtility.ReadSaveData("percentagePerCharacterIndex", GameStateController.instance.CurrentLevel);
 
         bool needsSave = false;
-        if (stars[GameStateController.instance.CurrentBall] < levelScore)
+        if (scores[GameStateController.instance.CurrentBall] < levelScore)
         {
-            stars[GameStateController.instance.CurrentBall] = levelScore;
-            SaveLoadUtility.UpdateSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel, stars);
+            scores[GameStateController.instance.CurrentBall] = levelScore;
+            SaveLoadUtility.UpdateSaveData("scorePerCharacterIndex", GameStateController.instance.CurrentLevel, scores);
             needsSave = true;
         }
         if (percentages[GameStateController.instance.CurrentBall] < levelPercentage)
